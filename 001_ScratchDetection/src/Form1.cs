@@ -9,7 +9,6 @@
  * show the debug panel and the area list.
  */
 using MMM.Readers;
-using MMM.Readers.Documents;
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
@@ -344,7 +343,7 @@ namespace ScratchDetection
 
             bool blurred = false;           //Did we use a blur - change the threshold value then
 
-            if (prReaderManager.SDKReaderModel == MMM.Readers.ProductName.AT9150 || chkBlur.Checked)                    //AT9000 are poor quality and/or enable blur is checked
+            if (prReaderManager.SDKReaderModel == ReaderManager.READER_MODEL.QS1000 || chkBlur.Checked)                    //QS1000 images are poor quality and/or enable blur is checked
             {
                 // The blurred result replaces image, so thresholding and labelling both see the
                 // blurred pixels.
@@ -496,7 +495,7 @@ namespace ScratchDetection
             // Clears any file name from the title, since the image will now come from the scanner.
             this.Text = "Scratch Detection";
 
-            ErrorCode errCode = ErrorCode.Success;
+            ErrorCode errCode = ErrorCode.SUCCESSFUL;
 
             // After one successful initialization, later clicks go straight to the white-card
             // prompt.
@@ -512,7 +511,7 @@ namespace ScratchDetection
 
                     switch (errCode)
                     {
-                        case ErrorCode.Success:
+                        case ErrorCode.SUCCESSFUL:
                             prIsSDKInitialized = true;
                             break;
 
@@ -550,7 +549,7 @@ namespace ScratchDetection
             // was.
             switch (errCode)
             {
-                case ErrorCode.Success:                         //Got image
+                case ErrorCode.SUCCESSFUL:                         //Got image
                     Bitmap bmp = prReaderManager.SDKGetImage();
                     if (bmp != null)
                     {
