@@ -129,7 +129,7 @@ namespace ScratchDetection
         {
             // A per-user folder under local application data, and the same path that
             // openLogDirectoryToolStripMenuItem_Click opens, so the two strings must stay in step.
-            string strImagePath = Path.Combine(Application.LocalUserAppDataPath, @"scratch log\");
+            string strImagePath = Path.Combine(Application.LocalUserAppDataPath, "scratch log" + Path.DirectorySeparatorChar);
             DirectoryInfo di;
 
             //No log directory, make one
@@ -471,7 +471,7 @@ namespace ScratchDetection
         /// </summary>
         private void openLogDirectoryToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            string strLogPath = Path.Combine(Application.LocalUserAppDataPath, @"scratch log\");
+            string strLogPath = Path.Combine(Application.LocalUserAppDataPath, "scratch log" + Path.DirectorySeparatorChar);
 
             if (Directory.Exists(strLogPath))
             {
