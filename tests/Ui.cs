@@ -50,8 +50,7 @@ namespace Tests
         {
             List<string> lTexts = new List<string>();
             Shown = 0;
-            Timer lTimer = new Timer { Interval = 50 };
-            lTimer.Tick += delegate
+            WithTimer(50, lTimer =>
             {
                 foreach (Form lBox in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name.Contains("MessageBox")).ToList())
                 {
@@ -59,16 +58,7 @@ namespace Tests
                     lBox.DialogResult = aAnswer;
                     Shown++;
                 }
-            };
-            lTimer.Start();
-            try
-            {
-                aAction();
-            }
-            finally
-            {
-                lTimer.Dispose();
-            }
+            }, aAction);
             return lTexts;
         }
 
@@ -77,8 +67,7 @@ namespace Tests
         /// </summary>
         public static void SaveAs(string aPath, Action aAction)
         {
-            Timer lTimer = new Timer { Interval = 100 };
-            lTimer.Tick += delegate
+            WithTimer(100, lTimer =>
             {
                 foreach (Form lDialog in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "DialogForm").ToList())
                 {
@@ -86,15 +75,20 @@ namespace Tests
                     Controls(lDialog).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = aPath;
                     Controls(lDialog).OfType<Button>().First(b => b.Text.Replace("&", "") == "Save").PerformClick();
                 }
-            };
-            lTimer.Start();
-            try
+            }, aAction);
+        }
+
+        /// <summary>
+        /// Runs the action while a UI timer calls aTick every aInterval milliseconds, so the tick can
+        /// answer the modal windows that the action opens.
+        /// </summary>
+        private static void WithTimer(int aInterval, Action<Timer> aTick, Action aAction)
+        {
+            using (Timer lTimer = new Timer { Interval = aInterval })
             {
+                lTimer.Tick += delegate { aTick(lTimer); };
+                lTimer.Start();
                 aAction();
-            }
-            finally
-            {
-                lTimer.Dispose();
             }
         }
 
