@@ -74,6 +74,22 @@ namespace Tests
             Assert.Null(Ui.Get<PictureBox>(prForm, "VisibleImage").Image);
         }
 
+        [Fact]
+        public void Shutdown_DisablesEject_AndLeavesReadDocumentWithoutAnImage()
+        {
+            Environment.SetEnvironmentVariable("READER_TWO_SIDED", "1");
+            Ui.Card(80, 50).Save(Path.Combine(prGlass, "front.png"));
+            Ui.Click(prForm, "Initialise_Click");
+            Assert.True(Ui.Get<Button>(prForm, "buttonEjectDocument").Enabled);
+
+            Ui.Click(prForm, "Shutdown_Click");
+            var lBoxes = Ui.Boxes(DialogResult.OK, () => Ui.Click(prForm, "ReadDocument_Click"));
+
+            Assert.False(Ui.Get<Button>(prForm, "buttonEjectDocument").Enabled);
+            Assert.Contains("not initialised", Assert.Single(lBoxes));
+            Assert.Null(Ui.Get<PictureBox>(prForm, "VisibleImage").Image);
+        }
+
         private string Uhf(string aButton, string aExpected)
         {
             TextBox lOutput = Ui.Get<TextBox>(prForm, "txtUHFOutput");

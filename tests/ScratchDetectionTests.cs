@@ -37,6 +37,108 @@ namespace Tests
             Ui.Set(prForm, "prCurrentImage", Ui.Card(400, 300, new Rectangle(20, 50, 100, 8), new Rectangle(20, 150, 50, 1), new Rectangle(300, 250, 1, 1)));
         }
 
+        /// <summary>
+        /// A new path in the temporary folder with the given extension.
+        /// </summary>
+        private static string TempFile(string aExtension)
+        {
+            return Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + aExtension);
+        }
+
+        /// <summary>
+        /// Shows the form as the program starts it, answers the welcome box, and returns its text.
+        /// </summary>
+        private string Start()
+        {
+            return Assert.Single(Ui.Boxes(DialogResult.OK, prForm.Show));
+        }
+
+        private void AssertAdvanced(bool aShown)
+        {
+            Assert.Equal(aShown ? 925 : 750, prForm.Width);
+            Assert.Equal(aShown, Ui.Get<Panel>(prForm, "panelDebug").Visible);
+            Assert.Equal(aShown, Ui.Get<ListView>(prForm, "lstAreas").Visible);
+        }
+
+        [Fact]
+        public void Start_WelcomesTheUser_AndOpensNarrowWithoutTheAdvancedFeatures()
+        {
+            Assert.Contains("Welcome to the scratch detection utility", Start());
+            AssertAdvanced(false);
+        }
+
+        [Fact]
+        public void AdvancedFeatures_WidensTheFormForTheDebugPanel_AndNarrowsItAgain()
+        {
+            Start();
+            ToolStripMenuItem lItem = Ui.Get<ToolStripMenuItem>(prForm, "advancedFeaturesToolStripMenuItem");
+
+            lItem.PerformClick();
+            AssertAdvanced(true);
+            lItem.PerformClick();
+            AssertAdvanced(false);
+        }
+
+        [Fact]
+        public void LoadImage_ShowsTheChosenBitmap_AndKeepsItWhenTheNextFileHoldsNoImage()
+        {
+            string lPath = TempFile(".bmp");
+            Ui.Card(40, 30).Save(lPath, System.Drawing.Imaging.ImageFormat.Bmp);
+            Ui.ChooseFile(lPath, () => Ui.Click(prForm, "btnLoadImage_Click"));
+
+            Image lLoaded = Ui.Get<PictureBox>(prForm, "pbMain").Image;
+            Assert.Equal(new Size(40, 30), lLoaded.Size);
+            Assert.Equal("Scratch Detection - " + Path.GetFileName(lPath), prForm.Text);
+
+            string lText = TempFile(".bmp");
+            File.WriteAllText(lText, "no image");
+            var lBoxes = Ui.Boxes(DialogResult.OK, () => Ui.ChooseFile(lText, () => Ui.Click(prForm, "btnLoadImage_Click")));
+
+            Assert.Contains("Error: ", Assert.Single(lBoxes));
+            Assert.Same(lLoaded, Ui.Get<PictureBox>(prForm, "pbMain").Image);
+            Assert.Same(lLoaded, Ui.Get<Bitmap>(prForm, "prCurrentImage"));
+        }
+
+        private static DragEventArgs Dragged(string aPath)
+        {
+            return new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { aPath }), 0, 0, 0, DragDropEffects.All, DragDropEffects.Move);
+        }
+
+        [Fact]
+        public void DragAndDrop_TakesABitmapInEitherCase_AndLoadsIt()
+        {
+            foreach (var lCase in new[] { Tuple.Create("card.bmp", DragDropEffects.Copy), Tuple.Create("CARD.BMP", DragDropEffects.Copy), Tuple.Create("card.jpg", DragDropEffects.None) })
+            {
+                DragEventArgs lEnter = Dragged(lCase.Item1);
+                Ui.Call(prForm, "Form1_DragEnter", prForm, lEnter);
+                Assert.Equal(lCase.Item2, lEnter.Effect);
+            }
+
+            string lPath = TempFile(".bmp");
+            Ui.Card(40, 30).Save(lPath, System.Drawing.Imaging.ImageFormat.Bmp);
+            Ui.Call(prForm, "Form1_DragDrop", prForm, Dragged(lPath));
+
+            Assert.Equal(new Size(40, 30), Ui.Get<PictureBox>(prForm, "pbMain").Image.Size);
+            Assert.Equal("Scratch Detection - " + Path.GetFileName(lPath), prForm.Text);
+        }
+
+        [Fact]
+        public void OpenLogDirectory_BeforeAnyLog_AsksForLogging()
+        {
+            string lDataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateDirectory(TempFile("")).FullName);
+            try
+            {
+                var lBoxes = Ui.Boxes(DialogResult.OK, () => Ui.Click(prForm, "openLogDirectoryToolStripMenuItem_Click"));
+
+                Assert.Contains("No logs have been saved", Assert.Single(lBoxes));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_DATA_HOME", lDataHome);
+            }
+        }
+
         [Fact]
         public void Analyse_ListsTheScratchesLargestFirst_AndScoresTheirShareOfTheCard()
         {
@@ -124,10 +226,10 @@ namespace Tests
         [Fact]
         public void SaveImage_WritesTheShownImage_InTheChosenFormat()
         {
-            string lPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".bmp");
+            string lPath = TempFile(".bmp");
             Ui.Get<PictureBox>(prForm, "pbMain").Image = Ui.Card(40, 30);
 
-            Ui.SaveAs(lPath, () => Ui.Click(prForm, "btnSaveImage_Click"));
+            Ui.ChooseFile(lPath, () => Ui.Click(prForm, "btnSaveImage_Click"));
 
             using (Image lSaved = Image.FromFile(lPath))
             {
@@ -163,6 +265,29 @@ namespace Tests
             Ui.Card(64, 48).Save(Path.Combine(lGlass, "front.png"));
             Assert.Single(Ui.Boxes(DialogResult.Cancel, () => Ui.Click(prForm, "btnGetImage_Click")));
             Assert.Null(Ui.Get<PictureBox>(prForm, "pbMain").Image);
+        }
+
+        [Fact]
+        public void Analyse_OfACardFromAQs1000_IsBlurredAsIfEnableBlurWereChecked()
+        {
+            string lGlass = Ui.Glass();
+            string lPath = Path.Combine(lGlass, "front.bmp");
+            Ui.Card(400, 300, new Rectangle(20, 50, 100, 8), new Rectangle(20, 150, 50, 1)).Save(lPath, System.Drawing.Imaging.ImageFormat.Bmp);
+            CheckBox lBlur = Ui.Get<CheckBox>(prForm, "chkBlur");
+            Ui.ChooseFile(lPath, () => Ui.Click(prForm, "btnLoadImage_Click"));
+            lBlur.Checked = true;
+            Ui.Click(prForm, "btnConnectedComponents_Click");
+            int[] lBlurred = Areas();
+            lBlur.Checked = false;
+            Ui.Click(prForm, "btnConnectedComponents_Click");
+            Assert.Equal(new[] { 800, 50 }, Areas());
+            Assert.NotEqual(lBlurred, Areas());
+
+            // The stand-in's reader is USB powered, with no UV, and no RF field without tags.txt.
+            Ui.Boxes(DialogResult.OK, () => Ui.Click(prForm, "btnGetImage_Click"));
+            Ui.Click(prForm, "btnConnectedComponents_Click");
+
+            Assert.Equal(lBlurred, Areas());
         }
     }
 

@@ -63,9 +63,10 @@ namespace Tests
         }
 
         /// <summary>
-        /// Runs the action and, in the save dialog that it opens, types the path and presses Save.
+        /// Runs the action and, in the open or save dialog that it opens, types the path and presses
+        /// Open or Save.
         /// </summary>
-        public static void SaveAs(string aPath, Action aAction)
+        public static void ChooseFile(string aPath, Action aAction)
         {
             WithTimer(100, lTimer =>
             {
@@ -73,7 +74,7 @@ namespace Tests
                 {
                     lTimer.Stop();
                     Controls(lDialog).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = aPath;
-                    Controls(lDialog).OfType<Button>().First(b => b.Text.Replace("&", "") == "Save").PerformClick();
+                    Controls(lDialog).OfType<Button>().First(b => b.Text.Replace("&", "") == "Open" || b.Text.Replace("&", "") == "Save").PerformClick();
                 }
             }, aAction);
         }
@@ -124,11 +125,12 @@ namespace Tests
         }
 
         /// <summary>
-        /// A light grey card with the given dark grey scratches drawn on it.
+        /// A light grey card with the given dark grey scratches drawn on it, in 24 bits a pixel as a
+        /// scan is saved.
         /// </summary>
         public static Bitmap Card(int aWidth, int aHeight, params Rectangle[] aScratches)
         {
-            Bitmap lCard = new Bitmap(aWidth, aHeight);
+            Bitmap lCard = new Bitmap(aWidth, aHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
             using (Graphics g = Graphics.FromImage(lCard))
             {
                 g.Clear(Color.FromArgb(240, 240, 240));
