@@ -64,7 +64,7 @@ namespace Tests
 
         /// <summary>
         /// Runs the action and, in the open or save dialog that it opens, types the path and presses
-        /// Open or Save.
+        /// the dialog's accept button (Open or Save).
         /// </summary>
         public static void ChooseFile(string aPath, Action aAction)
         {
@@ -74,7 +74,7 @@ namespace Tests
                 {
                     lTimer.Stop();
                     Controls(lDialog).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = aPath;
-                    Controls(lDialog).OfType<Button>().First(b => b.Text.Replace("&", "") == "Open" || b.Text.Replace("&", "") == "Save").PerformClick();
+                    lDialog.AcceptButton.PerformClick();
                 }
             }, aAction);
         }
