@@ -90,6 +90,18 @@ namespace Tests
             Assert.Null(Ui.Get<PictureBox>(prForm, "VisibleImage").Image);
         }
 
+        [Fact]
+        public void Initialise_WithNoReader_SaysSo_AndLeavesEjectOff()
+        {
+            Environment.SetEnvironmentVariable("READER_GLASS", null);
+            Environment.SetEnvironmentVariable("READER_TWO_SIDED", "1");
+
+            var lBoxes = Ui.Boxes(DialogResult.OK, () => Ui.Click(prForm, "Initialise_Click"));
+
+            Assert.Contains(lBoxes, b => b.Contains("Unable to initialise - ErrorCode [FW_NOT_READY]"));
+            Assert.False(Ui.Get<Button>(prForm, "buttonEjectDocument").Enabled);
+        }
+
         private string Uhf(string aButton, string aExpected)
         {
             TextBox lOutput = Ui.Get<TextBox>(prForm, "txtUHFOutput");

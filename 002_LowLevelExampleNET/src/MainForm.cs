@@ -103,6 +103,14 @@ namespace LowLevelExample.NET
 					components.Dispose();
 				}
 			}
+			if (pinDocPosition.IsAllocated)
+			{
+				pinDocPosition.Free();
+			}
+			if (pinDocPositionSide2.IsAllocated)
+			{
+				pinDocPositionSide2.Free();
+			}
 			base.Dispose( disposing );
 		}
 
@@ -432,9 +440,9 @@ namespace LowLevelExample.NET
 		private ErrorCode InitialiseErrorHandlerAndLogging()
 		{
 			ErrorCode error = ErrorCode.ERROR_NONE;
-			// Runs only once. Later calls from either tab return ERROR_NONE without repeating the
-			// work. If logging or settings loading fails, the flag stays false and the next call
-			// retries from the start.
+			// Runs once until Shutdown_Click shuts logging down. Later calls from either tab return
+			// ERROR_NONE without repeating the work. If logging or settings loading fails, the flag
+			// stays false and the next call retries from the start.
 			if (prLoggingInitialised == false)
 			{
                 // Initialise logging calls
@@ -468,25 +476,41 @@ namespace LowLevelExample.NET
             // initialisation or a read part-way through.
             EnableControls(false);
 
-            InitialiseErrorHandlerAndLogging();
+            ErrorCode error = InitialiseErrorHandlerAndLogging();
 
             // Initialise document camera
-            Camera.Initialise(ref puSettings.puCameraSettings, puSettings.puReaderDir, false);
+            if (error == ErrorCode.ERROR_NONE)
+            {
+                error = Camera.Initialise(ref puSettings.puCameraSettings, puSettings.puReaderDir, false);
+            }
 
             // Initialise signals
-            Signals.Initialise(puSettings.puReaderDir, puSettings.puCfgDir);
+            if (error == ErrorCode.ERROR_NONE)
+            {
+                error = Signals.Initialise(puSettings.puReaderDir, puSettings.puCfgDir);
+            }
 
             // Initialise imaging
-            Imaging.Initialise(ref puSettings.puCameraSettings, puSettings.puReaderDir, ref puSettings.puDirtDetectSettings);
+            if (error == ErrorCode.ERROR_NONE)
+            {
+                error = Imaging.Initialise(ref puSettings.puCameraSettings, puSettings.puReaderDir, ref puSettings.puDirtDetectSettings);
+            }
 
-            // Play welcome sound/LED sequence
-            Signals.SignalEvent(puSettings.puSoundSettings, Signal.SIGNAL_READY);
+            if (error != ErrorCode.ERROR_NONE)
+            {
+                MessageBox.Show("Unable to initialise - ErrorCode [" + error + "]", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+            else
+            {
+                // Play welcome sound/LED sequence
+                Signals.SignalEvent(puSettings.puSoundSettings, Signal.SIGNAL_READY);
+            }
 
             // Enable the interface
             EnableControls(true);
 
-			// Enable eject document button if in two sided mode
-			buttonEjectDocument.Enabled = puSettings.puCameraSettings.puSplitImage;
+			// Enable eject document button if initialised in two sided mode
+			buttonEjectDocument.Enabled = (error == ErrorCode.ERROR_NONE) && puSettings.puCameraSettings.puSplitImage;
         }
 
         /// <summary>
@@ -509,6 +533,7 @@ namespace LowLevelExample.NET
 
             // Shutdown logging
             MMM.Readers.Modules.Reader.ShutdownLogging();
+            prLoggingInitialised = false;
 
 			// Disable Eject document button
 			buttonEjectDocument.Enabled = false;
@@ -710,8 +735,13 @@ namespace LowLevelExample.NET
                 // Convert IntPtr to Bitmap
                 Bitmap image = Imaging.PtrToBitmap(aDataPtr);
 
-                // Set picture box on visible image page to this image
+                // Set picture box on visible image page to this image, and free the one it replaces
+                Image previous = VisibleImage.Image;
                 VisibleImage.Image = image;
+                if (previous != null)
+                {
+                    previous.Dispose();
+                }
             }
             catch (System.Exception exception)
             {
@@ -726,8 +756,13 @@ namespace LowLevelExample.NET
 				// Convert IntPtr to Bitmap
 				Bitmap image = Imaging.PtrToBitmap(aDataPtr);
 
-				// Set picture box on visible image page to this image
+				// Set picture box on visible image page to this image, and free the one it replaces
+				Image previous = VisibleImageSide2.Image;
 				VisibleImageSide2.Image = image;
+				if (previous != null)
+				{
+					previous.Dispose();
+				}
 			}
 			catch (System.Exception exception)
 			{
