@@ -178,7 +178,7 @@ namespace ScratchDetection
                 // sets it before it calls LogData.
                 pbMain.Image.Save(strImagePath + @"CCImage" + i.ToString() + ".jpg", jpegInfo, jpegParams);         //Save the resulting, marked image
 
-                prCurrentImage.Save(strImagePath + @"ORIGImage" + i.ToString() + ".bmp");                           //Save the original loaded image
+                prCurrentImage.Save(strImagePath + @"ORIGImage" + i.ToString() + ".bmp", ImageFormat.Bmp);          //Save the original loaded image
 
                 // Taken from the shared processor after the analysis has run, so it matches the
                 // stats written to this log.
@@ -295,12 +295,16 @@ namespace ScratchDetection
 
                 try
                 {
-                    // GDI+ reports an unreadable or unsupported image file as
-                    // OutOfMemoryException, which is why that case is caught below. On either
-                    // failure the previous image stays current.
-                    prCurrentImage = (Bitmap)Bitmap.FromFile(strPath);
+                    // The image is read from a copy in memory, so the file is not kept locked.
+                    // GDI+ reports an unreadable or unsupported image as ArgumentException or
+                    // OutOfMemoryException, which is why those cases are caught below. On any
+                    // failure the previous image stays current; on success it is freed.
+                    Bitmap previous = prCurrentImage;
+                    prCurrentImage = (Bitmap)Bitmap.FromStream(new MemoryStream(File.ReadAllBytes(strPath)));
                     this.Text = "Scratch Detection - " + new FileInfo(strPath).Name;        //Update the form name to be image name
                     pbMain.Image = prCurrentImage;
+                    if (previous != null)
+                        previous.Dispose();
                 }
 
                 catch (FileNotFoundException fnfe)              //Possible file issues
@@ -312,6 +316,12 @@ namespace ScratchDetection
                 catch (OutOfMemoryException oomExc)              
                 {
                     MessageBox.Show("Error: " + oomExc.Message);
+                    return;
+                }
+
+                catch (ArgumentException argExc)
+                {
+                    MessageBox.Show("Error: " + argExc.Message);
                     return;
                 }
 
@@ -583,10 +593,22 @@ namespace ScratchDetection
         private void Form1_DragDrop(object sender, DragEventArgs e)
         {
             // Only the first dropped file is used, and DragEnter has already refused drops whose
-            // first file lacks a .bmp extension.
+            // first file lacks a .bmp extension. It is read as in btnLoadImage_Click, and a file
+            // that holds no readable image leaves the previous image current.
             string[] files = (string[])e.Data.GetData(DataFormats.FileDrop);
-            prCurrentImage = (Bitmap)Bitmap.FromFile(files[0]);
+            Bitmap previous = prCurrentImage;
+            try
+            {
+                prCurrentImage = (Bitmap)Bitmap.FromStream(new MemoryStream(File.ReadAllBytes(files[0])));
+            }
+            catch (Exception exc)
+            {
+                MessageBox.Show("Error: " + exc.Message);
+                return;
+            }
             pbMain.Image = prCurrentImage;
+            if (previous != null)
+                previous.Dispose();
 
             this.Text = "Scratch Detection - " + new FileInfo(files[0]).Name;        //Update the form name to be image name
         }
