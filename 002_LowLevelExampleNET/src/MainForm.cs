@@ -63,7 +63,7 @@ namespace LowLevelExample.NET
         private const int                   SEQ_NO_UHF_GETTID = 2;
         private const int                   SEQ_NO_UHF_GETMEM = 3;
         private const int                   SEQ_NO_UHF_GETTAGSINFIELD = 4;
-        private const int                   SEQ_NO_UHF_GETTAGMEMFROMAMP = 5;
+        private const int                   SEQ_NO_UHF_GETTAGMEMFROMMAP = 5;
 
 		public MainForm()
 		{
@@ -84,10 +84,6 @@ namespace LowLevelExample.NET
 
             puDocPositionSide2 = new Box();
             pinDocPositionSide2 = GCHandle.Alloc(puDocPositionSide2, GCHandleType.Pinned);
-            IntPtr temp;
-            temp = pinDocPosition.AddrOfPinnedObject();
-
-            temp = pinDocPositionSide2.AddrOfPinnedObject();
 			buttonEjectDocument.Enabled = false;
 		}
 
@@ -926,40 +922,40 @@ namespace LowLevelExample.NET
         /// </summary>
         private string ConvertBufferToHex(byte[] aBuffer)
         {
-            int precision = aBuffer.GetLength(0);
-            byte[] wBasis = new byte[2];
+            int length = aBuffer.GetLength(0);
+            byte[] hexDigits = new byte[2];
             string result = "";
 
-            for (int i = 0; i < precision; i++)
+            for (int i = 0; i < length; i++)
             {
-                wBasis[0] = (byte)(aBuffer[i] >> 4);
-                wBasis[1] = (byte)(aBuffer[i] & 0x0F);
+                hexDigits[0] = (byte)(aBuffer[i] >> 4);
+                hexDigits[1] = (byte)(aBuffer[i] & 0x0F);
 
-                if (wBasis[0] > 9)
+                if (hexDigits[0] > 9)
                 {
                     // A nibble of 10 to 15 plus 0x37 lands on 'A' to 'F'; for example, 11 + 0x37 =
                     // 0x42, which is 'B'.
-                    wBasis[0] += 0x37;    // offset for hex letter greater than decimal 9
+                    hexDigits[0] += 0x37;    // offset for hex letter greater than decimal 9
                 }
                 else
                 {
                     // A nibble of 0 to 9 plus 0x30 lands on '0' to '9'.
-                    wBasis[0] += 0x30;
+                    hexDigits[0] += 0x30;
                 }
 
-                if (wBasis[1] > 9)
+                if (hexDigits[1] > 9)
                 {
-                    wBasis[1] += 0x37;    // offset for hex letter greater than decimal 9
+                    hexDigits[1] += 0x37;    // offset for hex letter greater than decimal 9
                 }
                 else
                 {
-                    wBasis[1] += 0x30;
+                    hexDigits[1] += 0x30;
                 }
                 
                 if (result.Length>0)
                     result += " ";
 
-                result += System.Text.Encoding.ASCII.GetString(wBasis, 0, 2);
+                result += System.Text.Encoding.ASCII.GetString(hexDigits, 0, 2);
             }
 
             return result;
@@ -1011,7 +1007,7 @@ namespace LowLevelExample.NET
 						txtUHFOutput.Text += "Tag found: " + ConvertBufferToHex(buffer) + "\r\n"; 
 					}
 					break;
-				case SEQ_NO_UHF_GETTAGMEMFROMAMP:
+				case SEQ_NO_UHF_GETTAGMEMFROMMAP:
 					if ((aDataPtr != IntPtr.Zero) && (aDataLen > 0))
 					{
                         txtUHFOutput.Text += "UHFTagMemoryData received from GetTagMemoryFromMap \r\n";
@@ -1090,7 +1086,7 @@ namespace LowLevelExample.NET
 		{
 			// Call asynchronously
 			byte [] tagID = null;
-			ErrorCode error = UHF.GetTagMemoryFromMap(false, tagID, new DataDelegate(DataCallbackThreadHelper), IntPtr.Zero, SEQ_NO_UHF_GETTAGMEMFROMAMP, null, new EventDelegate(EventCallbackThreadHelper));
+			ErrorCode error = UHF.GetTagMemoryFromMap(false, tagID, new DataDelegate(DataCallbackThreadHelper), IntPtr.Zero, SEQ_NO_UHF_GETTAGMEMFROMMAP, null, new EventDelegate(EventCallbackThreadHelper));
 			if (error != ErrorCode.ERROR_NONE)
 			{
 				MessageBox.Show("Unable to queue GetTagMemoryFromMap command - ErrorCode [" + error + "]", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
