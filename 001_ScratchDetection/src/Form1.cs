@@ -357,7 +357,7 @@ namespace ScratchDetection
             {
                 // The blurred result replaces image, so thresholding and labelling both see the
                 // blurred pixels.
-                image = prImageProcessor.GuassianBlur(image);               //Do a guassian blur, prior to calculating the thresholds
+                image = prImageProcessor.GaussianBlur(image);               //Do a gaussian blur, prior to calculating the thresholds
                 blurred = true;
             }
 

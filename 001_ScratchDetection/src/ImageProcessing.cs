@@ -75,7 +75,7 @@ namespace ScratchDetection
         /// neighbours. The two-pixel border keeps its original values because the kernel would
         /// reach outside.
         /// </summary>
-        public EfficientImage GuassianBlur(EfficientImage aImage)
+        public EfficientImage GaussianBlur(EfficientImage aImage)
         {
             EfficientImage lGaussianBlurImage = EfficientImage.DeepCopy(aImage);
 
@@ -83,21 +83,21 @@ namespace ScratchDetection
             {
                 for (int x = 2; x < (aImage.width - 2); x++)
                 {
-                    int newValue2 = 0;
+                    int newValue = 0;
                     for (int p = -2; p <= 2; p++)
                     {
                         for (int q = -2; q <= 2; q++)
                         {
-                            newValue2 += aImage.image[x + p, y + q] * prFiveByFiveKernel[p + 2, q + 2];
+                            newValue += aImage.image[x + p, y + q] * prFiveByFiveKernel[p + 2, q + 2];
                         }
                     }
-                    newValue2 /= prFiveByFiveKernelSize;
-                    if (newValue2 > 255)
+                    newValue /= prFiveByFiveKernelSize;
+                    if (newValue > 255)
                     {
-                        newValue2 = 255;
+                        newValue = 255;
                     }
 
-                    lGaussianBlurImage.image[x, y] = Convert.ToByte(newValue2);
+                    lGaussianBlurImage.image[x, y] = Convert.ToByte(newValue);
                 }
             }
 
