@@ -70,13 +70,12 @@ namespace ScratchDetection
         /// </summary>
         private bool prIsSDKInitialized = false;
 
-        //Readibility changes
-        private static readonly double LOW_SCORE = 1;
         /// <summary>
         /// Score bands used by DisplayScore: below LOW_SCORE is Good, from LOW_SCORE to below
         /// MED_SCORE is Average, from MED_SCORE to below HIGH_SCORE is Monitor, and HIGH_SCORE and
         /// above is Replace.
         /// </summary>
+        private static readonly double LOW_SCORE = 1;
         private static readonly double MED_SCORE = 10;
         private static readonly double HIGH_SCORE = 30;
         #endregion
