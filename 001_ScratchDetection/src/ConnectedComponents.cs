@@ -55,7 +55,6 @@ namespace ScratchDetection
             // tl marks the first row and column, where the neighbour above or to the left does not
             // exist and must not be indexed.
             Point tl = new Point(0, 0);
-            Point br = new Point(lWidth, lHeight);
 
             for (int y = 0; y < lHeight; y++)
             {
@@ -251,8 +250,7 @@ namespace ScratchDetection
                         // Rewriting pixels to their root label lets ReconstructBitmap give a whole
                         // component a single colour.
                         lLabelImage[x, y] = lDisjointSets[label];
-                        int val = lAreas[lLabelImage[x, y]];
-                        lAreas[lLabelImage[x, y]] = ++val;
+                        lAreas[lLabelImage[x, y]]++;
                     }
                 }
             }

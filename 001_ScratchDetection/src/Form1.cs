@@ -231,8 +231,6 @@ namespace ScratchDetection
         /// <param name="aScore"></param>
         private void DisplayScore(double aScore)
         {
-            string strScore = aScore.ToString();
-
             // The bands are half-open. For example, 9.99 fails the first test and shows Average,
             // while 10 fails the first two and shows Monitor. A NaN score matches no branch and
             // leaves the label as it was.
@@ -485,7 +483,7 @@ namespace ScratchDetection
             if (Directory.Exists(strLogPath))
             {
                 // Starting a process on a folder path opens it in the shell's file browser.
-                Process.Start(@strLogPath);
+                Process.Start(strLogPath);
             }
 
             else

@@ -294,7 +294,7 @@ namespace ScratchDetection
                         {
                             // Bytes are in B, G, R order, weighted close to Rec. 709 luma. The
                             // weights sum to 0.99, so pure white becomes 252.
-                            int value = (int)((0.07f * (int)rgbValues[i]) + (0.71f * (int)rgbValues[i + 1]) + (0.21f * (int)rgbValues[i + 2]));
+                            int value = (int)((0.07f * rgbValues[i]) + (0.71f * rgbValues[i + 1]) + (0.21f * rgbValues[i + 2]));
                             lbytes[x, y] = (byte)value;
                         }
                     }

@@ -87,7 +87,7 @@ namespace ScratchDetection
         /// </summary>
         private void SetSettings(ref ReaderSettings aSettings)
         {
-            aSettings.puCameraSettings.ir.puAmbientRemoval = default(MMM.Readers.Modules.Camera.AmbientRemovalMethod);
+            aSettings.puCameraSettings.ir.puAmbientRemoval = MMM.Readers.Modules.Camera.AmbientRemovalMethod.NONE;
             aSettings.puCameraSettings.ir.puUseAntiGlare = false;
 
             aSettings.puDataToSend.send = 4;
